@@ -5,10 +5,8 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using VBXSE;
 
 namespace TalkingIsAFreeAction
@@ -40,9 +38,9 @@ namespace TalkingIsAFreeAction
             foreach (FileInfo file in Files)
             {
                 string full = file.FullName;
-                // Adding 9 skips "\Content\" itself, and the content root must be named Content.
-                // For example, "...\Content\Music\town.xnb" becomes "Music/town.xnb".
-                string n = full.Substring(file.FullName.LastIndexOf("\\Content\\") + 9);
+                // Adding 9 skips "Content" and the separators around it, and the content root must
+                // be named Content. For example, ".../Content/Music/town.xnb" becomes "Music/town.xnb".
+                string n = full.Substring(file.FullName.LastIndexOf(Path.DirectorySeparatorChar + "Content" + Path.DirectorySeparatorChar) + 9);
 
                 sheets.Add(n.Replace("\\", "/"));
             }
@@ -69,13 +67,13 @@ namespace TalkingIsAFreeAction
         {
             sounds = new Dictionary<string, SoundEffect>();
 
-            DirectoryInfo d = new DirectoryInfo(game.Content.RootDirectory + "\\Sound");
+            DirectoryInfo d = new DirectoryInfo(game.Content.RootDirectory + "/Sound");
             FileInfo[] Files = d.GetFiles("*", SearchOption.AllDirectories);
             List<string> sheets = new List<string>();
             foreach (FileInfo file in Files)
             {
                 string full = file.FullName;
-                string n = full.Substring(file.FullName.LastIndexOf("\\Content\\") + 9);
+                string n = full.Substring(file.FullName.LastIndexOf(Path.DirectorySeparatorChar + "Content" + Path.DirectorySeparatorChar) + 9);
 
                 sheets.Add(n.Replace("\\", "/"));
             }

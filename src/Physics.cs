@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using VBXSE;
+
+namespace TalkingIsAFreeAction
+{
+    /// <summary>
+    /// Passive bodies never move. A moving body may touch them edge to edge but not overlap them.
+    /// </summary>
+    public static class Physics
+    {
+        public static List<PhysicsObject> passivePhysicsBodies = new List<PhysicsObject>();
+
+        /// <summary>
+        /// Moves along x, then along y. A step that would overlap a passive body is undone, so
+        /// the body can still slide along a wall on the other axis.
+        /// </summary>
+        public static void Move(PhysicsObject body, float dx, float dy)
+        {
+            body.x += dx;
+            if (Overlaps(body)) body.x -= dx;
+
+            body.y += dy;
+            if (Overlaps(body)) body.y -= dy;
+        }
+
+        private static bool Overlaps(PhysicsObject body)
+        {
+            for (int i = 0; i < passivePhysicsBodies.Count; i++)
+            {
+                PhysicsObject p = passivePhysicsBodies[i];
+                if (body.x < p.x + p.width && p.x < body.x + body.width && body.y < p.y + p.height && p.y < body.y + body.height) return true;
+            }
+            return false;
+        }
+    }
+}
