@@ -14,7 +14,7 @@ namespace VBXSE
     {
         public static Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
 
-        private static List<Sprite> sprites = new List<Sprite>();
+        public static List<Sprite> sprites = new List<Sprite>();
 
         /// <summary>
         /// Loads every PNG in the folder, keyed by its file name without the extension.
