@@ -18,26 +18,29 @@ namespace TalkingIsAFreeAction
         public static List<PhysicsObject> passivePhysicsBodies = new List<PhysicsObject>();
 
         /// <summary>
-        /// Moves along x, then along y. A step that would overlap a passive body is undone, so
-        /// the body can still slide along a wall on the other axis.
+        /// Moves along x, then along y. A step that would overlap a passive body ends flush
+        /// against it instead, so the body lines up with the grid and can still slide along a
+        /// wall on the other axis.
         /// </summary>
         public static void Move(PhysicsObject body, float dx, float dy)
         {
             body.x += dx;
-            if (Overlaps(body)) body.x -= dx;
+            PhysicsObject p = Overlapping(body);
+            if (p != null) body.x = dx > 0 ? p.x - body.width : p.x + p.width;
 
             body.y += dy;
-            if (Overlaps(body)) body.y -= dy;
+            p = Overlapping(body);
+            if (p != null) body.y = dy > 0 ? p.y - body.height : p.y + p.height;
         }
 
-        private static bool Overlaps(PhysicsObject body)
+        private static PhysicsObject Overlapping(PhysicsObject body)
         {
             for (int i = 0; i < passivePhysicsBodies.Count; i++)
             {
                 PhysicsObject p = passivePhysicsBodies[i];
-                if (body.x < p.x + p.width && p.x < body.x + body.width && body.y < p.y + p.height && p.y < body.y + body.height) return true;
+                if (body.x < p.x + p.width && p.x < body.x + body.width && body.y < p.y + p.height && p.y < body.y + body.height) return p;
             }
-            return false;
+            return null;
         }
     }
 }

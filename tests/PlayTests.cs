@@ -21,7 +21,7 @@ namespace Tests
             Assert.Equal(Main.player.x, Main.carryingObject.sprite.position.X);
 
             for (int i = 0; i < 20; i++) Level.Step(100, Keys.Right);
-            Assert.InRange(Main.player.x, 24 + 9.6f * 4, 72);
+            Assert.Equal(72, Main.player.x);
         }
 
         [Fact]
