@@ -115,8 +115,9 @@ namespace TalkingIsAFreeAction
         {
             if (sounds.ContainsKey(name))
             {
-                // Each call starts a new instance, so the same sound can overlap with itself.
-                sounds[name].CreateInstance().Play();
+                // Each call plays a pooled instance that is released when it ends, so the same
+                // sound can overlap with itself.
+                sounds[name].Play();
             }
         }
 

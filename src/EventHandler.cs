@@ -26,7 +26,8 @@ namespace TalkingIsAFreeAction
         public static Object sourceObject = null;
 
         /// <summary>
-        /// Labels are lines starting with "==", mapped to their index. A duplicated label throws.
+        /// Labels are lines starting with "==" after any leading spaces, mapped to their index. A
+        /// duplicated label throws.
         /// </summary>
         public static void StartHandling(string[] theEvent, Object source)
         {
@@ -38,9 +39,9 @@ namespace TalkingIsAFreeAction
             labels = new Dictionary<string, int>();
             for (int i = 0; i < theEvent.Length; i++)
             {
-                if (theEvent[i].StartsWith("=="))
+                if (theEvent[i].TrimStart(' ').StartsWith("=="))
                 {
-                    labels.Add(theEvent[i].Substring(2), i);
+                    labels.Add(theEvent[i].TrimStart(' ').Substring(2), i);
                 }
             }
 
