@@ -229,7 +229,7 @@ namespace TalkingIsAFreeAction
 
         /// <summary>
         /// An undefined symbol leaves the cell as it was. The foreground object is skipped when the
-        /// carried item has the same carryid, an empty one included. This stops a carried item from
+        /// carried item has the same carryid, an empty one excepted. This stops a carried item from
         /// appearing again when the level reloads.
         /// </summary>
         public void PlaceTile(string symbol, int x, int y)
@@ -248,7 +248,7 @@ namespace TalkingIsAFreeAction
 
                     if (Main.carryingObject != null)
                     {
-                        if (Main.carryingObject.carryid == d.carryid) canPlace = false;
+                        if (d.carryid != "" && Main.carryingObject.carryid == d.carryid) canPlace = false;
                     }
 
                     if (canPlace)

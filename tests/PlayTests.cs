@@ -80,6 +80,12 @@ namespace Tests
             Assert.Equal(Main.LIFE_TIME, Main.lifeTimer);
             Level.Tap(Keys.Space);
             Assert.False(Main.currentArea.tiles[2, 0].solid);
+
+            // N has no carryid, so carrying it keeps no object out of the level.
+            Level.Run("giveitem N|respawn");
+            Level.Step(100, Keys.Down);
+            Assert.Equal(2, Main.currentArea.objects.Count);
+            Assert.True(Main.player.y > 0);
         }
 
         [Fact]

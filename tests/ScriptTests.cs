@@ -19,7 +19,7 @@ namespace Tests
         public void FlagsJumpsAndGotoFollowLabels()
         {
             Level.Load("flags", new[] { "@" });
-            Level.Run("njump never A|flag skipped on|==A|flag a on|njump a X|jump a B|flag skipped on|==B|flag a off|jump a X|goto C|==X|flag skipped on|==C|flag done on|stop|flag skipped on");
+            Level.Run("njump never A|flag skipped on|==A|flag a on|njump a X|jump a B|flag skipped on|==B|flag a off|jump a X|goto C|==X|flag skipped on|  ==C|flag done on|stop|flag skipped on");
 
             Assert.False(Main.flags["a"]);
             Assert.True(Main.flags["done"]);
