@@ -253,7 +253,7 @@ namespace TalkingIsAFreeAction
 
                     if (canPlace)
                     {
-                        objects.Add(new Object(d.symbol, d.foreground, x * 24, y * 24, d.onaction, d.ontouch, d.special, d.carryid, d.parameter));
+                        objects.Add(new Object(d.symbol, d.foreground, x * Tile.TILE_SIZE, y * Tile.TILE_SIZE, d.onaction, d.ontouch, d.special, d.carryid, d.parameter));
                     }
                 }
             }
