@@ -37,10 +37,9 @@ namespace TalkingIsAFreeAction
             List<string> sheets = new List<string>();
             foreach (FileInfo file in Files)
             {
-                string full = file.FullName;
                 // Adding 9 skips "Content" and the separators around it, and the content root must
                 // be named Content. For example, ".../Content/Music/town.xnb" becomes "Music/town.xnb".
-                string n = full.Substring(file.FullName.LastIndexOf(Path.DirectorySeparatorChar + "Content" + Path.DirectorySeparatorChar) + 9);
+                string n = file.FullName.Substring(file.FullName.LastIndexOf(Path.DirectorySeparatorChar + "Content" + Path.DirectorySeparatorChar) + 9);
 
                 sheets.Add(n.Replace("\\", "/"));
             }
@@ -72,8 +71,7 @@ namespace TalkingIsAFreeAction
             List<string> sheets = new List<string>();
             foreach (FileInfo file in Files)
             {
-                string full = file.FullName;
-                string n = full.Substring(file.FullName.LastIndexOf(Path.DirectorySeparatorChar + "Content" + Path.DirectorySeparatorChar) + 9);
+                string n = file.FullName.Substring(file.FullName.LastIndexOf(Path.DirectorySeparatorChar + "Content" + Path.DirectorySeparatorChar) + 9);
 
                 sheets.Add(n.Replace("\\", "/"));
             }
